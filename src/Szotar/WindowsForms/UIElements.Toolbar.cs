@@ -1,0 +1,14 @@
+namespace Szotar.WindowsForms
+{
+	/// <summary>
+	/// Theme names for toolbar rendering in the interface.
+	/// </summary>
+	public enum ToolbarTheme
+	{
+		Toolbar,
+		MediaToolbar,
+		CommunicationsToolbar,
+		BrowserTabBar,
+		HelpBar
+	}
+}
