@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using TexasInstruments.Formats;
 
 #endregion
 

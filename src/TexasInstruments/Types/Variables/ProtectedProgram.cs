@@ -1,7 +1,6 @@
 #region Using Directives
 
 
-using TexasInstruments.Formats;
 
 #endregion
 
