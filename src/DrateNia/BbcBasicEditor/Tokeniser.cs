@@ -499,12 +499,12 @@ namespace DrateNia.BbcBasicEditor
         }
 
         /// <summary>
-        /// Accepts any uppercase letter, not just A to F, so a following keyword written directly
-        /// against the constant is taken into it.
+        /// Accepts the hexadecimal digits 0 to 9 and A to F, so a keyword written directly against
+        /// the constant, as in &amp;FFTHEN, is still tokenised.
         /// </summary>
         static bool IsValidInHexConstant(char c)
         {
-            return (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9');
+            return (c >= 'A' && c <= 'F') || (c >= '0' && c <= '9');
         }
 
         static bool IsValidInName(char c)
