@@ -128,9 +128,8 @@ namespace DrateNia.BbcBasicEditor
                 CalculatorModel? model = null;
                 Type variableType = typeof(ProtectedProgram);
 
-                // The extension match is case-sensitive, so ".8XP" takes the default branch and is
-                // saved as text.
-                switch (Path.GetExtension(filename))
+                // The extension match ignores case, so ".8XP" is saved as ".8xp" is.
+                switch (Path.GetExtension(filename).ToLowerInvariant())
                 {
                     case ".8xp":
                         model = CalculatorModel.TI83Plus;
@@ -183,17 +182,17 @@ namespace DrateNia.BbcBasicEditor
             // Create a file.
             BbcBasicFile bbcBasicFile = new BbcBasicFile();
 
-            // Try a BBC BASIC / Protected Program.
+            // Try a BBC BASIC program, protected program or AppVar.
             GroupFile file = GroupFile.FromStream(stream);
-            // The first variable whose header type byte is 5 or 6 is used and any later ones are
-            // ignored. A file with no such variable throws.
+            // The first variable whose header type byte is 5, 6 or 0x15 is used and any later ones
+            // are ignored. A file with no such variable throws.
             foreach (var variable in file.Variables)
             {
-                // If this is a protected program...
+                // If this is a program, protected program or AppVar...
                 if (variable.RawHeader.Length > 0 &&
-                    (variable.RawHeader[0] == 5 || variable.RawHeader[0] == 6))
+                    (variable.RawHeader[0] == 5 || variable.RawHeader[0] == 6 || variable.RawHeader[0] == 0x15))
                 {
-                    // Load the file.
+                    // Load the file. An AppVar's data has the same 2-byte length before the program.
                     ProtectedProgram pp = new ProtectedProgram();
                     // Only the data is carried over. Name is never set here and stays null.
                     pp.RawData = variable.RawData;
