@@ -114,7 +114,7 @@ namespace BbcBasicEditor.Tests
             form.ExportHtml(PathOf("GO.html"));
 
             string html = File.ReadAllText(PathOf("GO.html"));
-            Assert.Contains("<style>" + Settings.Default.ExportHtmlStyle + "</style>", html);
+            Assert.Contains("<style>div.code { font-size: 8.25pt;", html);
             Assert.Contains("<div class=\"code\">" + Environment.NewLine + "<div class=\"line\">", html);
             Assert.Contains("<span class=\"keyword\">GOTO</span> 20</div>", html);
         }
@@ -179,15 +179,19 @@ namespace BbcBasicEditor.Tests
             form.Show();
             form.Bounds = new Rectangle(20, 30, 500, 300);
             form.Close();
+            // As the next run does, read the settings that closing the window saved.
+            Settings.Default.Reload();
 
             using (MainInterface again = Start())
             {
+                Assert.Equal(FontFamily.GenericMonospace.Name, EditorOf(again).Font.FontFamily.Name);
                 Assert.Equal(12, EditorOf(again).Font.Size);
                 Assert.Equal(FontStyle.Bold, EditorOf(again).Font.Style);
                 Assert.Equal(wrap, EditorOf(again).WordWrap);
                 Assert.Equal(wrap, Settings.Default.WordWrap);
                 Assert.Equal(new Size(500, 300), again.Size);
                 Assert.Equal(new Point(20, 30), again.Location);
+                Assert.StartsWith("All Supported Files|", Settings.Default.DialogOpenFilter);
             }
         }
 

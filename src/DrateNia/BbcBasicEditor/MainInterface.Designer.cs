@@ -245,6 +245,7 @@ namespace DrateNia.BbcBasicEditor
             this.editor.AcceptsTab = true;
             this.editor.DetectUrls = false;
             this.editor.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.editor.HideSelection = false;
             this.editor.Name = "editor";
             this.editor.Text = "";
             // 

@@ -301,7 +301,7 @@ namespace DrateNia.BbcBasicEditor
 
         private void helpToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            HtmlHelpViewer.HtmlHelp(Handle, Settings.Default.HelpFile, HtmlHelpViewer.Command.HH_DISPLAY_TOPIC, null);
+            Try(() => HtmlHelpViewer.HtmlHelp(Handle, Settings.Default.HelpFile, HtmlHelpViewer.Command.HH_DISPLAY_TOPIC, null));
         }
 
         private void proceduresToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
@@ -320,6 +320,13 @@ namespace DrateNia.BbcBasicEditor
             Rectangle bounds = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
             settings.LayoutSize = bounds.Size;
             settings.LayoutPosition = bounds.Location;
+            // Mono saves a setting that still holds its default as an empty value, which the next
+            // run reads in place of the default; setting each one first saves its value.
+            foreach (System.Configuration.SettingsProperty property in settings.Properties)
+            {
+                settings[property.Name] = settings[property.Name];
+            }
+
             settings.Save();
         }
     }
