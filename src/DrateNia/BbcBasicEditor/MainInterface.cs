@@ -39,7 +39,7 @@ namespace DrateNia.BbcBasicEditor
             }
 
             string[] args = Program.CommandLineArguments;
-            if (args != null && args.Length > 0)
+            if (args.Length > 0)
             {
                 Try(() => OpenFile(args[0]));
             }
