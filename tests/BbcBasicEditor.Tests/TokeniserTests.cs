@@ -81,6 +81,8 @@ namespace BbcBasicEditor.Tests
             Assert.Equal(new byte[] { 0xD0, 0x3D, 0x90 }, FirstLine(Tokeniser.Tokenise("10 PAGE=PAGE")));
             // A conditional keyword followed by a letter is part of a name.
             Assert.Equal(new byte[] { 0x54, 0x52, 0x55, 0x45, 0x58 }, FirstLine(Tokeniser.Tokenise("10 TRUEX")));
+            // No keyword is found in the rest of such a name.
+            Assert.Equal(new byte[] { 0x52, 0x55, 0x4E, 0x54, 0x49, 0x4D, 0x45 }, FirstLine(Tokeniser.Tokenise("10 RUNTIME")));
             // The name after PROC keeps its letters, and REM takes the rest of the line as it is.
             Assert.Equal(new byte[] { 0xF2, 0x54, 0x4F, 0x50, 0x3A, 0xF4, 0x20, 0x45, 0x4E, 0x44 }, FirstLine(Tokeniser.Tokenise("10 PROCTOP:REM END")));
             // A star command takes the rest of the line.

@@ -443,11 +443,12 @@ namespace DrateNia.BbcBasicEditor
                         {
                             bool match = false;
                             // Untokenised keywords are matched as raw text at any byte that is not
-                            // a token. The list is searched in order and the first match wins, so
-                            // EXITREPEAT, EXITWHILE and EXITFOR must come before EXIT.
+                            // a token and does not go on a name, as WHILE in NOWHILE does. The
+                            // list is searched in order and the first match wins, so EXITREPEAT,
+                            // EXITWHILE and EXITFOR must come before EXIT.
                             foreach (var k in ExtendedKeywords)
                             {
-                                if (HasStringAtOffset(data, i, k.Text))
+                                if ((j == 0 || !IsValidInName((char)data[i - 1])) && HasStringAtOffset(data, i, k.Text))
                                 {
                                     lineBuffer.Append(keyword.IsSpecial ? settings.SpecialKeywordPrefix : settings.KeywordPrefix);
                                     lineBuffer.Append(k.Text);
@@ -616,9 +617,9 @@ namespace DrateNia.BbcBasicEditor
                 TokeniserState state = TokeniserState.StartOfStatement;
                 Queue<char> queue = new Queue<char>(s);
                 // When true, keyword matching is skipped at the next character. It is set after a
-                // name character that is not a digit, so keywords are not found inside a name that
-                // is already going, like TO in "XTO". After a digit they are still found, as in
-                // "1TO".
+                // name character that is not a digit, or a conditional keyword kept as part of a
+                // name, so keywords are not found inside a name that is already going, like TO in
+                // "XTO" or TIME in "RUNTIME". After a digit they are still found, as in "1TO".
                 bool allowKeyword = false;
                 while (queue.Count > 0)
                 {
@@ -796,6 +797,7 @@ namespace DrateNia.BbcBasicEditor
                                         {
                                             data.Add(BbcBasicEncoding.CharToByte(queue.Dequeue()));
                                         }
+                                        allowKeyword = true;
 
                                     }
                                     done = true;
@@ -821,6 +823,8 @@ namespace DrateNia.BbcBasicEditor
 
                 // line ends.
 
+                // The length byte counts the data and 4 more, so a line may hold 251 bytes.
+                if (data.Count > 251) throw new InvalidDataException(String.Format("Line {0} is too long.", lineNumber));
                 output.Add((byte)(data.Count + 4));
                 output.Add((byte)lineNumber);
                 output.Add((byte)(lineNumber >> 8));
@@ -848,6 +852,11 @@ namespace DrateNia.BbcBasicEditor
 
             // to look these up correctly we must store the old line number followed by the new line number.
             Dictionary<ushort, ushort> transformations = new Dictionary<ushort, ushort>();
+
+            // The work is done on a copy, so a missing line or an overflow leaves the program as
+            // it was.
+            byte[] original = program;
+            program = (byte[])program.Clone();
 
             // note where we saw a line number. we must enqueue these so they can be looked up later.
             List<KeyValuePair<int, ushort>> substitutions = new List<KeyValuePair<int, ushort>>();
@@ -913,6 +922,8 @@ namespace DrateNia.BbcBasicEditor
                 var newEncodedNumber = ToEncodedLineNumber(transformations[temp]);
                 Array.Copy(newEncodedNumber, 0, program, item.Key, newEncodedNumber.Length);
             }
+
+            Array.Copy(program, original, program.Length);
         }
 
         /// <summary>
