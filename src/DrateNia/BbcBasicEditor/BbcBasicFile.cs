@@ -194,10 +194,11 @@ namespace DrateNia.BbcBasicEditor
                 {
                     // Load the file. An AppVar's data has the same 2-byte length before the program.
                     ProtectedProgram pp = new ProtectedProgram();
-                    // Only the data is carried over. Name is never set here and stays null.
+                    pp.RawHeader = variable.RawHeader;
                     pp.RawData = variable.RawData;
 
                     // Cache it.
+                    bbcBasicFile.Name = pp.Name;
                     bbcBasicFile.Data = pp.Data;
 
                     // And return it.
