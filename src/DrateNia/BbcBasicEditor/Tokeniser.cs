@@ -201,28 +201,28 @@ namespace DrateNia.BbcBasicEditor
             Tokeniser.StringToKeywordMap = new Dictionary<string, Keyword>();
             Tokeniser.KeywordStringsLongestFirst = new List<string>();
 
-            foreach (var keyword in keywordStrings)
+            foreach (var entry in keywordStrings)
             {
-                var keyword2 = new Keyword()
+                var keyword = new Keyword()
                 {
-                    Token = (byte)keyword.Token,
-                    Flags = keyword.Flags,
-                    Indent = keyword.Indent,
-                    Text = keyword.Keyword,
-                    IsSpecial = keyword.IsSpecial
+                    Token = (byte)entry.Token,
+                    Flags = entry.Flags,
+                    Indent = entry.Indent,
+                    Text = entry.Keyword,
+                    IsSpecial = entry.IsSpecial
                 };
 
-                TokenToKeywordMap.Add((byte)keyword.Token, keyword2);
+                TokenToKeywordMap.Add(keyword.Token, keyword);
                 // $LINE$ is never matched as text, since the 0x8D token is only written for
                 // encoded line numbers.
-                if (keyword2.Text != "$LINE$")
+                if (keyword.Text != "$LINE$")
                 {
-                    if (!KeywordStringsLongestFirst.Contains(keyword2.Text))
-                        KeywordStringsLongestFirst.Add(keyword2.Text);
+                    if (!KeywordStringsLongestFirst.Contains(keyword.Text))
+                        KeywordStringsLongestFirst.Add(keyword.Text);
 
-                    if (!StringToKeywordMap.ContainsKey(keyword.Keyword))
+                    if (!StringToKeywordMap.ContainsKey(keyword.Text))
                     {
-                        StringToKeywordMap.Add(keyword.Keyword, keyword2);
+                        StringToKeywordMap.Add(keyword.Text, keyword);
                     }
                 }
             }
@@ -275,9 +275,9 @@ namespace DrateNia.BbcBasicEditor
         /// </summary>
         public static IEnumerable<string> GetTokenNames()
         {
-            var temp = new List<string>(KeywordStringsLongestFirst);
-            temp.Sort();
-            return temp;
+            var names = new List<string>(KeywordStringsLongestFirst);
+            names.Sort();
+            return names;
         }
 
         /// <summary>
@@ -342,9 +342,9 @@ namespace DrateNia.BbcBasicEditor
                         // the string and the outer loop's increment moves past it. An unclosed
                         // string runs to the end of the line.
                         bool inside = false;
-                        int ii = i; // preserve
+                        int start = i; // preserve
                         int extra = -1;
-                        int k = j; // preserve
+                        int startColumn = j; // preserve
 
                         for (; j < lineLength - 4; j++)
                         {
@@ -359,8 +359,8 @@ namespace DrateNia.BbcBasicEditor
                             i++;
                         }
 
-                        i = ii + extra;
-                        j = k + extra;
+                        i = start + extra;
+                        j = startColumn + extra;
                         lineBuffer.Append(settings.StringSuffix);
                     }
                     else if (j == 0 && b == '*')
@@ -479,8 +479,8 @@ namespace DrateNia.BbcBasicEditor
                 // Uses the lower of the levels before and after the line. A line that opens a
                 // block is therefore printed at the outer level, and a line that closes one at the
                 // level it returns to. A negative level writes no indent.
-                int indentLevel2 = indentLevel > indentLevelBefore ? indentLevelBefore : indentLevel;
-                for (int j = 0; j < indentLevel2; j++)
+                int lineIndentLevel = indentLevel > indentLevelBefore ? indentLevelBefore : indentLevel;
+                for (int j = 0; j < lineIndentLevel; j++)
                 {
                     sb.Append(settings.IndentString);
                 }
@@ -559,11 +559,11 @@ namespace DrateNia.BbcBasicEditor
         /// </summary>
         static bool HasStringAtOffset(byte[] program, int offset, string str)
         {
-            var temp = new BbcBasicEncoding().GetBytes(str);
-            if ((offset + temp.Length) >= program.Length) return false;
-            for (int i = 0; i < temp.Length; i++)
+            var bytes = new BbcBasicEncoding().GetBytes(str);
+            if ((offset + bytes.Length) >= program.Length) return false;
+            for (int i = 0; i < bytes.Length; i++)
             {
-                if (program[i + offset] != temp[i])
+                if (program[i + offset] != bytes[i])
                     return false;
             }
 
@@ -913,13 +913,13 @@ namespace DrateNia.BbcBasicEditor
             // later lines can be found in the map.
             foreach (var item in substitutions)
             {
-                var temp = DecodeLineNumber(program, item.Key);
+                var referencedLine = DecodeLineNumber(program, item.Key);
                 // An encoded 65535 is left as it is and never looked up.
-                if (temp == 65535) continue; // indirect, ignore.
-                if (!transformations.ContainsKey(temp))
-                    throw new InvalidDataException(String.Format("Line {0} (referenced in line {1}) does not exist.", temp, item.Value));
+                if (referencedLine == 65535) continue; // indirect, ignore.
+                if (!transformations.ContainsKey(referencedLine))
+                    throw new InvalidDataException(String.Format("Line {0} (referenced in line {1}) does not exist.", referencedLine, item.Value));
 
-                var newEncodedNumber = ToEncodedLineNumber(transformations[temp]);
+                var newEncodedNumber = ToEncodedLineNumber(transformations[referencedLine]);
                 Array.Copy(newEncodedNumber, 0, program, item.Key, newEncodedNumber.Length);
             }
 
