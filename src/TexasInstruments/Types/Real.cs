@@ -33,7 +33,7 @@ namespace TexasInstruments.Types
         /// </summary>
         public static explicit operator double(Real value)
         {
-            return (double)(decimal)value.Value;
+            return (double)value.Value;
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace TexasInstruments.Types
         /// </summary>
         public static explicit operator Real(double value)
         {
-            return new Real((decimal)(double)value);
+            return new Real((decimal)value);
         }
 
         /// <summary>
@@ -86,21 +86,21 @@ namespace TexasInstruments.Types
             }
 
             // Fraction and exponent.
-            Decimal value2 = Math.Abs(value.Value);
+            Decimal fraction = Math.Abs(value.Value);
             // Starting at -1, the first loop leaves e as the power of ten of the leading digit.
             // For 123.45 it ends at 0.12345 with e = 2.
             Int32 e = -1;
 
-            while (Math.Truncate(value2) != 0)
+            while (Math.Truncate(fraction) != 0)
             {
-                value2 /= 10;
+                fraction /= 10;
                 e++;
             }
 
             // Only runs for values below 0.1. For 0.005 it ends at 0.5 with e = -3.
-            while (Math.Truncate(value2 * 10) == 0)
+            while (Math.Truncate(fraction * 10) == 0)
             {
-                value2 *= 10;
+                fraction *= 10;
                 e--;
             }
 
@@ -111,12 +111,12 @@ namespace TexasInstruments.Types
             data[1] = (Byte)(128 + e);
 
             // Mantissa next.
-            Byte[] numberData = System.Text.Encoding.ASCII.GetBytes(value2.ToString(CultureInfo.InvariantCulture).Substring(2).PadRight(14, '0'));
+            Byte[] numberData = System.Text.Encoding.ASCII.GetBytes(fraction.ToString(CultureInfo.InvariantCulture).Substring(2).PadRight(14, '0'));
 
             // Convert to bytes.
             Byte[] realData = Array.ConvertAll(numberData, b => (Byte)((b >= 48 && b <= 57) ? b - 48 : 0));
 
-            // Flip high bits.
+            // Pack the digits into BCD.
             for (int i = 0; i < 7; i++)
             {
                 // Two digits per byte, the first in the high nibble.
@@ -150,7 +150,7 @@ namespace TexasInstruments.Types
             }
 
             // Scales by 10^(exponent - 13). For 0x82 that is 10^-11, giving 123.45.
-            d *= (Decimal)Math.Pow(10, (data[1] - (byte)0x80 - 14 + 1));
+            d *= (Decimal)Math.Pow(10, (data[1] - 0x80 - 14 + 1));
             // Only the top bit of the sign byte is tested.
             if ((data[0] & 0x80) != 0) d *= -1;
             return new Real(d);
