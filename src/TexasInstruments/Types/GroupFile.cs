@@ -71,7 +71,7 @@ namespace TexasInstruments.Types
 
             // Skips the 3 bytes Save writes after the 8-byte signature: 0x1A, 0x0A or 0x0C, and
             // 0x00. The comment then starts at offset 11.
-            s.Seek(3, System.IO.SeekOrigin.Current);
+            s.Seek(3, SeekOrigin.Current);
 
             file.Comment = Encoding.ASCII.GetString(reader.ReadBytes(42)).TrimEnd('\0');
 
@@ -139,13 +139,13 @@ namespace TexasInstruments.Types
             // write comment
             writer.Write(Encoding.ASCII.GetBytes(Comment.PadRight(43, '\0').Remove(42)));
 
-            MemoryStream stream2 = new MemoryStream(1024);
-            foreach (Variable var in Variables)
+            MemoryStream dataStream = new MemoryStream(1024);
+            foreach (Variable variable in Variables)
             {
-                var.Save(stream2);
+                variable.Save(dataStream);
             }
 
-            byte[] data = stream2.ToArray();
+            byte[] data = dataStream.ToArray();
 
             // write data section length
             writer.Write((UInt16)data.Length);
@@ -154,12 +154,12 @@ namespace TexasInstruments.Types
             writer.Write(data);
 
             // write checksum
-            UInt16 chk_sum = 0;
+            UInt16 checksum = 0;
             // The checksum is the byte sum of the data section only, wrapping modulo 65536. For
             // example, bytes 0xFF, 0x02 give 0x0101.
             foreach (byte b in data)
-                chk_sum += b;
-            writer.Write(chk_sum);
+                checksum += b;
+            writer.Write(checksum);
         }
     }
 }

@@ -16,10 +16,9 @@ namespace TexasInstruments.Types.Variables
         {
             get
             {
-                String sTmp = Encoding.ASCII.GetString(RawHeader);
                 // Trailing NULs are trimmed and the leading type byte is dropped, so the header
                 // must hold at least one byte.
-                return sTmp.TrimEnd('\0').Substring(1);
+                return Encoding.ASCII.GetString(RawHeader).TrimEnd('\0').Substring(1);
             }
             set
             {
