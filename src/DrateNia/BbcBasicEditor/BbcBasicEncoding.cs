@@ -56,9 +56,9 @@ namespace DrateNia.BbcBasicEditor
                 // decodes as an apostrophe. A backtick therefore never survives a round trip: "`"
                 // becomes "'".
                 case '£':
-                    return (Byte)0x60;
+                    return 0x60;
                 case '`':
-                    return (Byte)0x27;
+                    return 0x27;
                 default:
                     // Anything outside 7-bit ASCII, including other accented or currency signs,
                     // becomes '?'.

@@ -87,7 +87,7 @@ namespace DrateNia.BbcBasicEditor
                 }
 
                 // Create a variable.
-                Variable variable = null;
+                Variable variable;
                 // Any type other than AppVar is saved as a protected program.
                 if (variableType == typeof(AppVar))
                 {

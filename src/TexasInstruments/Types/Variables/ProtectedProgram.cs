@@ -1,9 +1,3 @@
-#region Using Directives
-
-
-
-#endregion
-
 namespace TexasInstruments.Types.Variables
 {
 	/// <summary>
